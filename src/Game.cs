@@ -33,7 +33,8 @@ public static class Game
         Run(1);
     }
 
-    // click X Y, key NAME [S], touch X Y, tilt X Y Z, wait S
+    // click X Y, key NAME [S], touch X Y, tilt X Y Z, wait S: a click or a touch is seen by the next frame,
+    // and the one after shows what it did
     public static void Command(string line)
     {
         string[] word = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -41,8 +42,8 @@ public static class Game
         {
             switch (word.Length == 0 ? "" : word[0])
             {
-                case "click": Engine.click = new Vector2(Number(word[1]), Number(word[2])); Run(1); break;
-                case "touch": Engine.touch = new Vector2(Number(word[1]), Number(word[2])); Run(1); break;
+                case "click": Engine.click = new Vector2(Number(word[1]), Number(word[2])); Run(2); break;
+                case "touch": Engine.touch = new Vector2(Number(word[1]), Number(word[2])); Run(2); break;
                 case "tilt": Engine.tilt = new Vector3(Number(word[1]), Number(word[2]), Number(word[3])); break;
                 case "wait": Run(Frames(Number(word[1]))); break;
                 case "key":

@@ -86,11 +86,12 @@ namespace UnityEngine
             }
         }
 
-        // Whether this box, centred on the given point, overlaps the other one.
-        internal bool Overlaps(Vector3 center, BoxCollider other)
+        // Whether this box, centred on the given point, overlaps the other one, or comes nearer than a gap.
+        internal bool Overlaps(Vector3 center, BoxCollider other, float gap = 0)
         {
             Vector3 d = center - other.transform.position, a = Extent, b = other.Extent;
-            return Math.Abs(d.x) * 2 < a.x + b.x && Math.Abs(d.y) * 2 < a.y + b.y && Math.Abs(d.z) * 2 < a.z + b.z;
+            gap *= 2;
+            return Math.Abs(d.x) * 2 < a.x + b.x + gap && Math.Abs(d.y) * 2 < a.y + b.y + gap && Math.Abs(d.z) * 2 < a.z + b.z + gap;
         }
     }
 

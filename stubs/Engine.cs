@@ -190,6 +190,7 @@ namespace UnityEngine
         static void Physics()
         {
             var boxes = scene.Select(o => o.GetComponent<BoxCollider>()).Where(b => b != null).ToList();
+            var inScene = new HashSet<BoxCollider>(boxes);
             var now = new HashSet<(BoxCollider, BoxCollider)>();
             foreach (var obj in scene.ToArray())
             {
@@ -213,6 +214,9 @@ namespace UnityEngine
                 foreach (var other in boxes)
                     if (other != box && box.Overlaps(center, other)) now.Add(Pair(box, other));
             }
+            // a body that rests on a box stays in touch with it while it settles
+            foreach (var pair in touching)
+                if (inScene.Contains(pair.Item1) && inScene.Contains(pair.Item2) && pair.Item1.Overlaps(pair.Item1.transform.position, pair.Item2, 1)) now.Add(pair);
             foreach (var pair in now)
                 if (!touching.Contains(pair)) Contact(pair.Item1, pair.Item2);
             touching = now;
