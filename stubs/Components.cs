@@ -110,13 +110,6 @@ namespace UnityEngine
     public sealed class Renderer : Component
     {
         public Material material = new Material();
-
-        internal override Component Copy()
-        {
-            var copy = (Renderer)base.Copy();
-            copy.material = material.Copy();
-            return copy;
-        }
     }
 
     public sealed class ParticleEmitter : Component

@@ -30,9 +30,9 @@ namespace UnityEngine
         static HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
         static int colliders;
         internal static string levelToLoad;
+        static int frame;
 
         public static string level { get; private set; }
-        public static int frame { get; private set; }
         public static bool quit { get; internal set; }
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         // Sounds played, levels loaded and Game Center calls, as they happen.
