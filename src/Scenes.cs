@@ -62,7 +62,7 @@ public static class Scenes
         // a wolf's box stands on the block below its cell
         stage.walfPrefab09 = Enemy(Engine.Prefab(Solid(new GameObject("wolf"), 6, 14, 6)), "Enemy", particles);
         stage.walfPrefab09.AddComponent<Animation>();
-        Body(stage.walfPrefab09).mass = 1;
+        Body(stage.walfPrefab09);
         Body(stage.cannonParticle = Engine.Prefab(new GameObject("cannonParticle")));
         stage.messagePrefab = Engine.Prefab(new GameObject("message"));
         stage.messagePrefab.AddComponent<stageMessage>();
