@@ -76,8 +76,8 @@ public static class Scenes
         {
             string name = field.Name;
             object value = null;
-            if (field.FieldType == typeof(Texture2D))
-                value = name.Contains("Image") ? new Texture2D(960, 640) { name = name } : new Texture2D(80, 80) { name = name };
+            bool fullScreen = name.Contains("Image");
+            if (field.FieldType == typeof(Texture2D)) value = new Texture2D(fullScreen ? 960 : 80, fullScreen ? 640 : 80) { name = name };
             else if (field.FieldType == typeof(AudioClip)) value = new AudioClip { name = name };
             else if (field.FieldType == typeof(Material)) value = new Material { name = name };
             else if (field.FieldType == typeof(GUIStyle)) value = new GUIStyle();

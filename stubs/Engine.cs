@@ -208,7 +208,7 @@ namespace UnityEngine
             foreach (var box in boxes)
             {
                 Vector3 center = box.transform.position, size = box.Extent;
-                if (center.Equals(box.seenCenter) && size.Equals(box.seenSize) && !(box.gameObject.rigidbody is Rigidbody body && !body.isKinematic)) continue;
+                if (center.Equals(box.seenCenter) && size.Equals(box.seenSize)) continue;
                 box.seenCenter = center;
                 box.seenSize = size;
                 foreach (var other in boxes)

@@ -17,6 +17,13 @@ public class StageTests
         return play;
     }
 
+    static Play StageOneWithAWolfOffTheField()
+    {
+        var play = StageOne();
+        GameObject.FindGameObjectsWithTag("Enemy")[0].transform.position = new Vector3(260, 12, 0);
+        return play;
+    }
+
     static Play Stage(int n, string platform = "LinuxPlayer")
     {
         var play = new Play(platform, highStage: n);
@@ -170,8 +177,7 @@ public class StageTests
     [Fact]
     public void WolfThatLeavesTheFieldGoes()
     {
-        var play = StageOne();
-        GameObject.FindGameObjectsWithTag("Enemy")[0].transform.position = new Vector3(260, 12, 0);
+        var play = StageOneWithAWolfOffTheField();
         play.Run("wait 1.2");
         Assert.Equal(1000, stageControl.Score);
         Assert.Single(GameObject.FindGameObjectsWithTag("Enemy"));
@@ -206,8 +212,7 @@ public class StageTests
     [Fact]
     public void ScoreMessageRisesFadesAndGoesInASecond()
     {
-        var play = StageOne();
-        GameObject.FindGameObjectsWithTag("Enemy")[0].transform.position = new Vector3(260, 12, 0);
+        var play = StageOneWithAWolfOffTheField();
         play.Run("wait 1.1");
         var message = Find("message(Clone)");
         Assert.Equal("+1000", message.guiText.text);
