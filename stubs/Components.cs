@@ -31,7 +31,11 @@ namespace UnityEngine
 
         public void Play() { Engine.Report("sound " + clip.name + (loop ? " (loop)" : "")); }
 
-        public void PlayOneShot(AudioClip clip) { Engine.Report("sound " + clip.name); }
+        // A sound from an object that Destroy removes at the end of this frame is cut off with it.
+        public void PlayOneShot(AudioClip clip) { Engine.Report("sound " + clip.name + (Engine.Going(gameObject) ? " (cut off)" : "")); }
+
+        // Played from a new object of its own at the point, which outlives the caller.
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { Engine.Report("sound " + clip.name); }
     }
 
     public sealed class Animation : Behaviour

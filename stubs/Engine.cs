@@ -165,6 +165,8 @@ namespace UnityEngine
 
         internal static void Destroy(GameObject obj, float t) { doomed.Add((obj, frame + Frames(t))); }
 
+        internal static bool Going(GameObject obj) { return doomed.Exists(due => due.obj == obj && due.frame <= frame); }
+
         static void Remove(GameObject obj)
         {
             scene.Remove(obj);

@@ -169,6 +169,8 @@ public class StageTests
         Assert.Contains("texture wolfIcon x2", play.Screen);
         shown = play.Run("wait 1.1");
         Assert.Contains("text +1000", shown);
+        Assert.Contains("sound seWolf2", shown);
+        Assert.DoesNotContain("cut off", shown);
         Assert.Equal(10500, stageControl.Score);
         Assert.Equal(1, stageControl.enemyCount);
         Assert.Contains("texture wolfIcon\n", play.Screen);
@@ -189,6 +191,7 @@ public class StageTests
         var play = Stage(2);
         string shown = play.Run("key Space", "wait 6");
         Assert.Equal(3, Count(shown, "sound seBomb"));
+        Assert.DoesNotContain("cut off", shown);
         Assert.Empty(GameObject.FindGameObjectsWithTag("Bomb"));
         Assert.True(stageControl.bombFlag);
         Assert.NotEqual(new Vector3(10, 270, 0), Find("sideCamera").transform.localEulerAngles);

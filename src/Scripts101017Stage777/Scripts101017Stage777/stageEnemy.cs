@@ -12,6 +12,7 @@ public class stageEnemy : MonoBehaviour
     public AudioClip seWolf1;
     public AudioClip seWolf2;
     public AudioClip seBomb;
+    private bool destroyFlag;
 
     public virtual void Awake ()
     {
@@ -59,6 +60,8 @@ public class stageEnemy : MonoBehaviour
     
     public virtual IEnumerator destroyWalf (  )
     {
+        if (destroyFlag) yield break;
+        destroyFlag = true;
         if (stageControl.enemyCount <= 1) {
             yield return new WaitForSeconds(3);
         }
@@ -72,7 +75,7 @@ public class stageEnemy : MonoBehaviour
         control.gameObject.SendMessage("DrawMessage", gameObject);
         stageControl.enemyCount = GameObject.FindGameObjectsWithTag(("Enemy")).Length - 1;
         Destroy(gameObject);
-        audio.PlayOneShot(seWolf2);
+        AudioSource.PlayClipAtPoint(seWolf2, transform.position);
     }
     
     public virtual IEnumerator destroyBomb ( float countdownTime  )
@@ -85,6 +88,6 @@ public class stageEnemy : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         stageControl.bombFlag = true;
         Destroy(gameObject);
-        audio.PlayOneShot(seBomb);
+        AudioSource.PlayClipAtPoint(seBomb, transform.position);
     }
 }
