@@ -247,32 +247,28 @@ public class stageControl : MonoBehaviour {
 
             if(genPrefab == walfPrefab09) {
 
-              int flag = Random.Range(0, 4);
-              if(flag == 0) genObj.animation.Play("wolf_kurukuru");
-              else if(flag == 1) genObj.animation.Play("wolf_kyorokyoro_001");
-              else if (flag == 2) genObj.animation.Play("wolf_normal_");
-              else if (flag == 3) genObj.animation.Play("wolf_sita_miru");
+              int animationNo = Random.Range(0, 4);
+              if(animationNo == 0) genObj.animation.Play("wolf_kurukuru");
+              else if(animationNo == 1) genObj.animation.Play("wolf_kyorokyoro_001");
+              else if (animationNo == 2) genObj.animation.Play("wolf_normal_");
+              else if (animationNo == 3) genObj.animation.Play("wolf_sita_miru");
 
-              int flag2 = Random.Range(0, 4);
-              if(flag2 == 0) { 
-                int h = 0;
+              int directionNo = Random.Range(0, 4);
+              if(directionNo == 0) { 
                 Vector3 rot = genObj.transform.eulerAngles;
-                rot.y = h;
+                rot.y = 0;
                 genObj.transform.eulerAngles = rot;
-              } else if(flag2 == 1) { 
-                int h = 90;
+              } else if(directionNo == 1) { 
                 Vector3 rot = genObj.transform.eulerAngles;
-                rot.y = h;
+                rot.y = 90;
                 genObj.transform.eulerAngles = rot;
-              } else if(flag2 == 2) { 
-                int h = 180;
+              } else if(directionNo == 2) { 
                 Vector3 rot = genObj.transform.eulerAngles;
-                rot.y = h;
+                rot.y = 180;
                 genObj.transform.eulerAngles = rot;
-              } else if(flag2 == 3) { 
-                int h = 270;
+              } else if(directionNo == 3) { 
                 Vector3 rot = genObj.transform.eulerAngles;
-                rot.y = h;
+                rot.y = 270;
                 genObj.transform.eulerAngles = rot;
               }
             }
@@ -517,10 +513,9 @@ public class stageControl : MonoBehaviour {
           GUI.color = guiColor;
         }
         GUI.DrawTexture(new Rect(0, 0, baseW, baseH), fadeinoutImage);
-        float _alpha = Mathf.Clamp01(1.0f);
         {
           var guiColor = GUI.color;
-          guiColor.a = _alpha;
+          guiColor.a = 1.0f;
           GUI.color = guiColor;
         }
       }
@@ -535,24 +530,21 @@ public class stageControl : MonoBehaviour {
 
       case 98:
       {
-        float _alpha = Mathf.Clamp01(0.5f);
         {
           var guiColor = GUI.color;
-          guiColor.a = _alpha;
+          guiColor.a = 0.5f;
           GUI.color = guiColor;
         }
         GUI.DrawTexture(new Rect(0, 0, baseW, baseH), fadeinoutImage);
-        float _alpha2 = Mathf.Clamp01(0.5f);
         {
           var guiColor = GUI.color;
-          guiColor.a = _alpha2;
+          guiColor.a = 0.5f;
           GUI.color = guiColor;
         }
         GUI.DrawTexture(new Rect(0, 160, baseW, 320), fadeinoutImage);
-        float alpha = Mathf.Clamp01(1.0f);
         {
           var guiColor = GUI.color;
-          guiColor.a = alpha;
+          guiColor.a = 1.0f;
           GUI.color = guiColor;
         }
       }
@@ -604,10 +596,9 @@ public class stageControl : MonoBehaviour {
           GUI.color = guiColor;
         }
         GUI.DrawTexture(new Rect(0, 0, baseW, baseH), fadeinoutImage);
-        float _alpha = Mathf.Clamp01(1.0f);
         {
           var guiColor = GUI.color;
-          guiColor.a = _alpha;
+          guiColor.a = 1.0f;
           GUI.color = guiColor;
         }
       }
@@ -662,14 +653,14 @@ public class stageControl : MonoBehaviour {
 
     while(true) {
       if(State == 2) {
-        GameObject genPrefab = (GameObject)Instantiate(cannonParticle,
+        GameObject genObj = (GameObject)Instantiate(cannonParticle,
           player.transform.position, player.transform.rotation);
-        genPrefab.rigidbody.AddForce(new Vector3(
+        genObj.rigidbody.AddForce(new Vector3(
           player.transform.forward.x * 500, 
           250 + 250 * ((-player.transform.localRotation.x)*6),
           player.transform.forward.z * 500), ForceMode.Impulse);
         yield return new WaitForSeconds(3);
-        Destroy (genPrefab);
+        Destroy (genObj);
 
       } else {
         yield return new WaitForSeconds(3);
@@ -681,23 +672,22 @@ public class stageControl : MonoBehaviour {
 
     public void DrawMessage (GameObject go) {
 
-    bool debug = true;
-    GameObject genPrefab = (GameObject)Instantiate(messagePrefab,
+    GameObject genObj = (GameObject)Instantiate(messagePrefab,
       transform.position, transform.rotation);
-    genPrefab.guiText.text = messageStr;
+    genObj.guiText.text = messageStr;
 
-    if(playerCamera.camera.enabled == debug) {
+    if(playerCamera.camera.enabled) {
       
       //TPSCamera表示時の得点表示処理
-      genPrefab.transform.position = playerCamera.WorldToViewportPoint(go.transform.position + Vector3.up);
-    } else if(sideCamera.camera.enabled == debug) {
+      genObj.transform.position = playerCamera.WorldToViewportPoint(go.transform.position + Vector3.up);
+    } else if(sideCamera.camera.enabled) {
       
       //サイドカメラ表示時の得点表示処理
-      genPrefab.transform.position = sideCamera.WorldToViewportPoint(go.transform.position + Vector3.up);
-    } else if(skyCamera.camera.enabled == debug) {
+      genObj.transform.position = sideCamera.WorldToViewportPoint(go.transform.position + Vector3.up);
+    } else if(skyCamera.camera.enabled) {
 
       //天空カメラ表示時の得点表示処理
-      genPrefab.transform.position = skyCamera.WorldToViewportPoint(go.transform.position + Vector3.up);
+      genObj.transform.position = skyCamera.WorldToViewportPoint(go.transform.position + Vector3.up);
     }
 
   }
