@@ -73,7 +73,7 @@ public class stageEnemy : MonoBehaviour
         stageControl.Score += 1000;
         stageControl.messageStr = "+1000";
         control.gameObject.SendMessage("DrawMessage", gameObject);
-        stageControl.enemyCount = GameObject.FindGameObjectsWithTag(("Enemy")).Length - 1;
+        stageControl.enemyCount = GameObject.FindGameObjectsWithTag("Enemy").Length - 1;
         Destroy(gameObject);
         AudioSource.PlayClipAtPoint(seWolf2, transform.position);
     }

@@ -511,11 +511,11 @@ public class titleControl : MonoBehaviour
 				}
 				
 				// Display the total coins and the total score
-				string totalScore = ("00000000"+this.totalScore).Substring(("00000000"+this.totalScore).Length-8,8);
+				string totalScoreStr = ("00000000"+this.totalScore).Substring(("00000000"+this.totalScore).Length-8,8);
 				GUI.Label(new Rect(2,562, baseW, 28), "TOTAL-COIN "+this.totalCoin+"/96", this.labelStyleS);
 				GUI.Label(new Rect(0,560, baseW, 28), "TOTAL-COIN "+this.totalCoin+"/96", this.labelStyle);
-				GUI.Label(new Rect(2,602, baseW, 28), "TOTAL-SCORE "+totalScore, this.labelStyleS);		
-				GUI.Label(new Rect(0,600, baseW, 28), "TOTAL-SCORE "+totalScore, this.labelStyle);		
+				GUI.Label(new Rect(2,602, baseW, 28), "TOTAL-SCORE "+totalScoreStr, this.labelStyleS);		
+				GUI.Label(new Rect(0,600, baseW, 28), "TOTAL-SCORE "+totalScoreStr, this.labelStyle);		
 
 				if (GUI.Button (new Rect (baseW-80, baseH-80, 80, 80),string.Empty,this.labelStyle)){
 					this.urawaza++;
