@@ -33,7 +33,7 @@ public class stageEnemy : MonoBehaviour
     public virtual void OnCollisionEnter ( Collision collision  )
     {
         if (tag == "Enemy") {
-            //玩家と衝突した場合
+            //プレイヤーと衝突した場合
             if (collision.gameObject.tag == "Player") {
                 audio.PlayOneShot(seWolf1);
                 stageControl.Score += 500;
@@ -68,7 +68,7 @@ public class stageEnemy : MonoBehaviour
         else {
             yield return new WaitForSeconds(1);
         }
-        // 比如播放粒子效果
+        // 播放粒子效果
         Instantiate(walfParticle, transform.position, transform.rotation);
         stageControl.Score += 1000;
         stageControl.messageStr = "+1000";
@@ -81,7 +81,7 @@ public class stageEnemy : MonoBehaviour
     public virtual IEnumerator destroyBomb ( float countdownTime  )
     {
         yield return new WaitForSeconds(countdownTime);
-        // 比如播放粒子效果
+        // 播放粒子效果
         Instantiate(bombParticle, transform.position, transform.rotation);
         BoxCollider boxCollider = GetComponent(typeof(BoxCollider)) as BoxCollider;
         boxCollider.size = new Vector3(5, 5, 5);

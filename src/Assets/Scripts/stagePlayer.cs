@@ -37,7 +37,7 @@ public class stagePlayer : MonoBehaviour
         }
     }
 
-    //「碰撞」coliider にcoinのタグ付けされた物が衝突した場合
+    //colliderにcoinのタグ付けされた物が衝突した場合
     public virtual void OnTriggerEnter ( Collider collision  )
     {
         if (collision.gameObject.tag == "Coin") {
